@@ -66,8 +66,8 @@ namespace Panda
                     App.ViewModel.SelectedAlbum = App.ViewModel.ArtistAlbums[0];
 
 
-                    // This plays from the Albums property, not ArtistAlbums.
-                    MediaPlayer.Play(Albums[0].Songs);
+                    // This plays the artist's first album.
+                    MediaPlayer.Play(App.ViewModel.ArtistAlbums[0].Songs);
 
 
                    

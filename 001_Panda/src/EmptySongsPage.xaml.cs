@@ -47,14 +47,14 @@ namespace Panda
 
         private void StackPanel_MouseLeftButtonUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            Playlist p;
+            Microsoft.Xna.Framework.Media.Playlist p;
             // Isplaying alternates on each tap for any playlist. Tapping a different playlist
             // while playing pauses playback instead of switching to it.
             if (Isplaying)
             {
                 Isplaying = false;
 
-                p = (sender as FrameworkElement).DataContext as Playlist;
+                p = (sender as FrameworkElement).DataContext as Microsoft.Xna.Framework.Media.Playlist;
                 MediaPlayer.Pause();
             }
             else
@@ -62,7 +62,7 @@ namespace Panda
 
                 Isplaying = true;
 
-                p = (sender as FrameworkElement).DataContext as Playlist;
+                p = (sender as FrameworkElement).DataContext as Microsoft.Xna.Framework.Media.Playlist;
                 // This throws if the tapped element's DataContext is not a Playlist, because p is
                 // null.
                 MediaPlayer.Play(p.Songs);

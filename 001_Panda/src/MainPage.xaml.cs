@@ -54,6 +54,7 @@ namespace Panda
             this.StartPage.Visibility = System.Windows.Visibility.Visible;
             DataContext = App.ViewModel; 
             Loaded += new RoutedEventHandler(MainPage_Loaded);
+            wc.OpenReadCompleted += wc_OpenReadCompleted;
         }
        
         /// <summary>
@@ -471,7 +472,15 @@ namespace Panda
         public bool InState1 { get { return mInState1; } set { mInState1 = value; } }
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-
+            try
+            {
+                string uri = "http://api.chartlyrics.com/apiv1.asmx/SearchLyric?artist={0}&song={1}";
+                Song song = App.ViewModel.SelectedSong;
+                wc.OpenReadAsync(new Uri(String.Format(uri, Uri.EscapeDataString(song.Artist.Name), Uri.EscapeDataString(song.Name))));
+            }
+            catch (Exception ex)
+            {
+            }
         }
 
         /// <summary>

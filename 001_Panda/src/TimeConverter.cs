@@ -13,11 +13,10 @@ namespace Panda
         public object Convert(Object value, Type targetType,
         Object parameter, CultureInfo culture)
         {
-            // The checks use the Seconds component, not the total, so at an exact minute such as
-            // 2:00 the text is blank.
-            if (App.ViewModel.PlayPosition.Seconds == 0)
+            // The checks use the total, so an exact minute such as 2:00 still shows.
+            if (App.ViewModel.PlayPosition.TotalSeconds == 0)
                 return "";
-            if (((TimeSpan)value).Seconds == 0)
+            if (((TimeSpan)value).TotalSeconds == 0)
                 return "";
             return ((TimeSpan)value).ToString(@"mm\:ss");
         }
