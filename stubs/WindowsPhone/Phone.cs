@@ -60,10 +60,7 @@ namespace Microsoft.Phone.Controls
 		}
 	}
 
-	public class Panorama : ItemsControl
-	{
-		public string Title { get; set; }
-	}
+	public class Panorama : ItemsControl { }
 
 	public class PanoramaItem : ContentControl
 	{
