@@ -160,9 +160,12 @@ namespace WindowsPhone
 			if (line.Length > 0)
 				text.Append(' ', 2 * depth++).AppendLine(line);
 			var list = element as ItemsControl;
-			int index = 0;
-			foreach (UIElement child in element.VisualChildren.Where(c => c.Visibility == Visibility.Visible))
+			var children = element.VisualChildren.ToList();
+			for (int index = 0; index < children.Count; index++)
 			{
+				UIElement child = children[index];
+				if (child.Visibility != Visibility.Visible)
+					continue;
 				if (list != null && list.Items[index] != child)
 				{
 					string row = string.Join(" ", Flatten(child).Select(Describe).Where(d => d.Length > 0));
@@ -170,7 +173,6 @@ namespace WindowsPhone
 				}
 				else
 					Print(child, depth, text);
-				index++;
 			}
 		}
 
