@@ -106,6 +106,8 @@ public class PandaTests
 		Assert.Equal(songs[1], MediaPlayer.Queue.ActiveSong);
 		Do("tap songs_prev");
 		Assert.Equal(songs[0], MediaPlayer.Queue.ActiveSong);
+		Do("tap albums/1", "tap lb/1", "tap songs_prev");
+		Assert.Equal("Quiet Streets", MediaPlayer.Queue.ActiveSong.Name);
 	}
 
 	[Fact]
@@ -176,8 +178,11 @@ public class PandaTests
 		Assert.Contains("#0 \"Evening\"", Do("appbar playlists"));
 		Do("tap lb_playlists/0");
 		Assert.Equal("Midnight Ferry", Playing.Name);
-		Do("tap lb_playlists/0");
+		Do("wait 0.3", "tap lb_playlists/0");
 		Assert.Equal(MediaState.Paused, MediaPlayer.State);
+		Do("tap lb_playlists/0");
+		Assert.Equal("Midnight Ferry", Playing.Name);
+		Assert.True(MediaPlayer.PlayPosition >= TimeSpan.FromSeconds(0.25));
 	}
 
 	[Fact]

@@ -40,6 +40,7 @@ namespace Panda
             {
                 // This returns null when the album has no art, rather than an empty BitmapImage.
                 img.SetSource(albumArtStream);
+                albumArtStream.Close();
                 return img;
             }
             return null;

@@ -92,9 +92,9 @@ namespace Panda
                 // does not start the song that was tapped.
                 if(!isPlaying)
                 {
-                    isPlaying = true;
                     SongPlaying = (sender as Image).DataContext as Song;
                     MediaPlayer.Play(SongPlaying);
+                    isPlaying = true;
                 }else
                 { 
                     isPlaying = false;
@@ -116,9 +116,9 @@ namespace Panda
         {
             try
             {
-                 isPlaying = true;
                     SongPlaying = (sender as Control).DataContext as Song;
                     MediaPlayer.Play(SongPlaying);
+                    isPlaying = true;
             }
             catch(Exception ex)
             {

@@ -88,7 +88,7 @@ namespace Panda
        
         /// <summary>
         /// Toggles between playing the tapped image's song and stopping. If the DataContext is not
-        /// a Song, Play receives null and the exception is swallowed, leaving isPlaying true.
+        /// a Song, Play receives null and the exception is swallowed, leaving isPlaying false.
         /// </summary>
         private void Image_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
@@ -96,9 +96,9 @@ namespace Panda
             {
                 if (!isPlaying)
                 {
-                    this.isPlaying = true;
                     SongPlaying = (sender as Image).DataContext as Song;
                     MediaPlayer.Play(SongPlaying);
+                    this.isPlaying = true;
                 }
                 else
                 {
@@ -112,7 +112,7 @@ namespace Panda
         }
         /// <summary>
         /// Appends the artist's albums to the shared ArtistAlbums list without clearing it first,
-        /// so albums from an earlier artist remain. The name goes into the query string unescaped.
+        /// so albums from an earlier artist remain. The name goes into the query string escaped.
         /// </summary>
         public void MoveToArtist(Microsoft.Xna.Framework.Media.Artist artist)
         {
@@ -121,16 +121,16 @@ namespace Panda
 
             foreach (var item in artist.Albums)
                 App.ViewModel.ArtistAlbums.Add(item);
-            NavigationService.Navigate(new Uri("/Artist.xaml?id=" + (artistName), UriKind.Relative));
+            NavigationService.Navigate(new Uri("/Artist.xaml?id=" + Uri.EscapeDataString(artistName), UriKind.Relative));
         }
 
         private void ToggleButton_Checked(object sender, RoutedEventArgs e)
         {
             try
             {
-                this.isPlaying = true;
                 this.SongPlaying = (sender as Control).DataContext as Song;
                 MediaPlayer.Play(SongPlaying);
+                this.isPlaying = true;
             }
             catch (Exception ex)
             {
@@ -310,7 +310,7 @@ namespace Panda
 
 
         /// <summary>
-        /// Requeues the full list at the current index before stepping back, so previous moves
+        /// Requeues the full list at the active song before stepping back, so previous moves
         /// within all songs rather than an album queue.
         /// </summary>
         private void Songs_Prev(object sender, MouseButtonEventArgs e)
@@ -323,7 +323,7 @@ namespace Panda
                 else
                     i -= 1;
                 if (MediaPlayer.Queue.Count != App.ViewModel.Songs.Count)
-                    MediaPlayer.Play(App.ViewModel.Songs, MediaPlayer.Queue.ActiveSongIndex);
+                    MediaPlayer.Play(App.ViewModel.Songs, App.ViewModel.Songs.ToList().IndexOf(MediaPlayer.Queue.ActiveSong));
                 MediaPlayer.MovePrevious();
                 App.ViewModel.SelectedSong = MediaPlayer.Queue.ActiveSong;
             }
@@ -425,7 +425,7 @@ namespace Panda
                 else
                 {
                     if (MediaPlayer.Queue.Count != App.ViewModel.Songs.Count)
-                        MediaPlayer.Play(App.ViewModel.Songs, MediaPlayer.Queue.ActiveSongIndex);
+                        MediaPlayer.Play(App.ViewModel.Songs, App.ViewModel.Songs.ToList().IndexOf(MediaPlayer.Queue.ActiveSong));
                     MediaPlayer.MoveNext();
                     App.ViewModel.SelectedSong = MediaPlayer.Queue.ActiveSong;
                 }
@@ -453,7 +453,7 @@ namespace Panda
                 else
                 {
                     if (MediaPlayer.Queue.Count != App.ViewModel.Songs.Count)
-                        MediaPlayer.Play(App.ViewModel.Songs, MediaPlayer.Queue.ActiveSongIndex);
+                        MediaPlayer.Play(App.ViewModel.Songs, App.ViewModel.Songs.ToList().IndexOf(MediaPlayer.Queue.ActiveSong));
                     MediaPlayer.MovePrevious();
                     App.ViewModel.SelectedSong = MediaPlayer.Queue.ActiveSong;
                 }

@@ -29,6 +29,7 @@ namespace Panda
             }
         }
         bool mIsPlaying = false;
+        Microsoft.Xna.Framework.Media.Playlist mPlaylist;
         public bool Isplaying
         {
             get { return mIsPlaying; }
@@ -42,13 +43,12 @@ namespace Panda
         
 
         /// <summary>
-        /// Each instance keeps one flag, so a tap after playing pauses whatever is playing,
-        /// whichever playlist was tapped. A resumed tap restarts the tapped playlist from its first
-        /// song.
+        /// A tap on the playlist that is playing pauses it, and the next tap on it resumes it. A tap
+        /// on another playlist, or once playback has ended, plays the tapped one from its first song.
         /// </summary>
         private void StackPanel_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            if (Isplaying == true)
+            if (Isplaying == true && MediaPlayer.State == MediaState.Playing && (sender as FrameworkElement).DataContext == mPlaylist)
             {
                 Isplaying = false;
                 Microsoft.Xna.Framework.Media.Playlist play = (sender as FrameworkElement).DataContext as Microsoft.Xna.Framework.Media.Playlist;
@@ -58,7 +58,11 @@ namespace Panda
             {
                 Isplaying = true;
                 Microsoft.Xna.Framework.Media.Playlist play = (sender as FrameworkElement).DataContext as Microsoft.Xna.Framework.Media.Playlist;
-                Microsoft.Xna.Framework.Media.MediaPlayer.Play(play.Songs);
+                if (play == mPlaylist && MediaPlayer.State == MediaState.Paused)
+                    MediaPlayer.Resume();
+                else
+                    Microsoft.Xna.Framework.Media.MediaPlayer.Play(play.Songs);
+                mPlaylist = play;
             }
         }
 

@@ -266,11 +266,10 @@ namespace System.Windows.Media.Imaging
 {
 	public class BitmapImage : ImageSource
 	{
-		/// <summary>Reads the picture; there is no renderer to decode it for.</summary>
+		/// <summary>Reads the picture; there is no renderer to decode it for. The stream stays open: its caller closes it.</summary>
 		public void SetSource(IO.Stream streamSource)
 		{
-			using (streamSource)
-				streamSource.CopyTo(IO.Stream.Null);
+			streamSource.CopyTo(IO.Stream.Null);
 		}
 	}
 }
