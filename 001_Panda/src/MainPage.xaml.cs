@@ -493,14 +493,14 @@ namespace Panda
             {
                 if (e.Result != null)
                 {
-                    // // Read the data from the OpenReadCompletedEventArgs
-                    XElement StockData = XElement.Load(e.Result);
+                    // Read the data from the OpenReadCompletedEventArgs
+                    XElement.Load(e.Result);
                     string uri = "http://api.chartlyrics.com/apiv1.asmx/GetLyric?lyricId={0}&lyricCheckSum={1}";
-                    String Symbol2 = "611";
-                    String Symbol1 = "9c44d67178146a5ea4c2bed4b58d5b4f";
+                    String lyricId = "611";
+                    String lyricCheckSum = "9c44d67178146a5ea4c2bed4b58d5b4f";
                     WebClient wc = new WebClient();
                     wc.OpenReadCompleted += wc_OpenReadCompleted1;
-                    wc.OpenReadAsync(new Uri(String.Format(uri, Symbol2, Symbol1)));
+                    wc.OpenReadAsync(new Uri(String.Format(uri, lyricId, lyricCheckSum)));
                 }
                 else
                 {
@@ -524,10 +524,10 @@ namespace Panda
             {
                 if (e.Result != null)
                 {
-                    // // Read the data from the OpenReadCompletedEventArgs
+                    // Read the data from the OpenReadCompletedEventArgs
                     XElement root = XElement.Load(e.Result);
-                    XElement Symbol1 = root.Descendants().FirstOrDefault(x1 => x1.Name.LocalName == "Lyric");
-                    this.textBlock_lyrics.Text = Symbol1.Value;
+                    XElement lyric = root.Descendants().FirstOrDefault(x => x.Name.LocalName == "Lyric");
+                    this.textBlock_lyrics.Text = lyric.Value;
 
 
                     VisualStateManager.GoToState(this, "state1", true);
