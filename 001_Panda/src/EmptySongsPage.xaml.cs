@@ -54,7 +54,6 @@ namespace Panda
             {
                 Isplaying = false;
 
-                p = (sender as FrameworkElement).DataContext as Microsoft.Xna.Framework.Media.Playlist;
                 MediaPlayer.Pause();
             }
             else

@@ -50,7 +50,6 @@ namespace Panda
             if (Isplaying == true)
             {
                 Isplaying = false;
-                Microsoft.Xna.Framework.Media.Playlist play = (sender as FrameworkElement).DataContext as Microsoft.Xna.Framework.Media.Playlist;
                 Microsoft.Xna.Framework.Media.MediaPlayer.Pause();
             }
             else

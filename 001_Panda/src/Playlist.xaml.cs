@@ -51,7 +51,6 @@ namespace Panda
             if (Isplaying == true && MediaPlayer.State == MediaState.Playing && (sender as FrameworkElement).DataContext == mPlaylist)
             {
                 Isplaying = false;
-                Microsoft.Xna.Framework.Media.Playlist play = (sender as FrameworkElement).DataContext as Microsoft.Xna.Framework.Media.Playlist;
                 Microsoft.Xna.Framework.Media.MediaPlayer.Pause();
             }
             else
